@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class LevelManager
+{
+    public LevelManager() { }
+
+    public void ShowLevel(int level) { }
+}
