@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using DG.Tweening;
 using System.Collections;
-using Core.Runtime;
 
 public class MainPanel : UIBase, ISmallerCard
 {

@@ -1,0 +1,5 @@
+public enum LevelStata
+{
+    Common,
+    EndLess,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameSpriteHolder : ScriptableObject
+{
+    public Sprite pSprite;
+}

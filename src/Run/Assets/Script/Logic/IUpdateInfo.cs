@@ -1,0 +1,4 @@
+public interface IUpdateInfo
+{
+    void UpdatePlayerInfo(PlayerData pd);
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SpriteHolder : ScriptableObject
+{
+    public Sprite pSprite;
+}
