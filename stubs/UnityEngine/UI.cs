@@ -2,7 +2,7 @@
 // state; pointer and drag events come from the host through Engine.Click / Engine.Drag.
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour
+    public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
@@ -24,12 +24,12 @@ namespace UnityEngine.UI
         public Texture texture;
     }
 
-    public class GridLayoutGroup : Behaviour { }
+    public class GridLayoutGroup : MonoBehaviour { }
 }
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : Behaviour { }
+    public class EventSystem : MonoBehaviour { }
 
     public class PointerEventData
     {

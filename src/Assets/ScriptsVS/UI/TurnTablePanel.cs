@@ -74,7 +74,7 @@ public class TurnTablePanel : UIBase
             {
                 MainPanel mainPanel = UIManage.Instance.GetPanel("MainPanel") as MainPanel;
                 if (mainPanel != null)
-                    mainPanel.DoubleCoin(30f);
+                    mainPanel.StartCoroutine(mainPanel.DoubleCoin(30f));
             }
             Hide();
 		}
@@ -82,6 +82,7 @@ public class TurnTablePanel : UIBase
 		{
             if (PlayerData.Instance.IsEnoughDiamond(costNum))
             {
+                PlayerData.Instance.AddDiamond(-costNum);
                 SetTurn(true);
             }
 		}
