@@ -123,7 +123,7 @@ public static class Program
     {
         for (float d = 0; d <= 30; d += 0.5f)
         {
-            if (!Physics.Raycast(car.position + car.forward * d + Vector3.up * 5, Vector3.down, out RaycastHit hit, 20))
+            if (!Physics.Raycast(car.position + car.forward * d + Vector3.up, Vector3.down, out RaycastHit hit, 2))
             {
                 return d.ToString("F1", CultureInfo.InvariantCulture);
             }

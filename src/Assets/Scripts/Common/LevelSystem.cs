@@ -62,7 +62,7 @@ public class LevelSystem
 
         targetPos = Vector3.zero;
         gGo = null;
-        if (ls == LevelStata.Normal)
+        if (ls == LevelStata.Common)
         {
             if (!lDataDict.ContainsKey(index))
             {
