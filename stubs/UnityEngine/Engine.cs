@@ -565,7 +565,7 @@ namespace UnityEngine
         // the handler on the object or its parents, else the topmost one whose rect holds the position
         public static T Handler<T>(GameObject target) where T : class
         {
-            for (Transform t = target.transform; t != null; t = t.m_Parent)
+            for (Transform t = target.transform; t != null && target.activeInHierarchy; t = t.m_Parent)
             {
                 T h = t.gameObject.m_Components.OfType<T>().FirstOrDefault();
                 if (h != null)
