@@ -172,7 +172,7 @@ public class RCUILogic : SingletonNoMono<RCUILogic>
     private string CalCulateNum(string str, decimal bigNum, decimal levelNum)
     {
         str = ((int)(bigNum / levelNum)).ToString();
-        decimal smallNum = bigNum % levelNum;
+        decimal smallNum = decimal.Truncate(bigNum % levelNum);
         if (smallNum == 0)
         {
             return str;
