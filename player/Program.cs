@@ -105,7 +105,7 @@ public static class Program
     {
         PrintTexts(UIManage.Instance.pCanvas.transform, "");
         CarCharacter car = PlayerManager.Instance.p_CarCharacter;
-        if (car != null && car.gameObject.activeInHierarchy)
+        if (car != null && car.gameObject.activeInHierarchy && UIManage.Instance.GetPanel("GamePanel").gameObject.activeSelf)
         {
             Vector3 p = car.transform.position;
             Console.WriteLine("race: car at {0:F1}, {1:F1} heading {2}, road ahead {3}, fog {4}", p.x, p.z,

@@ -425,7 +425,8 @@ namespace UnityEngine
                     }
                 }
             }
-            foreach ((Collider2D a, Collider2D b) in s_Overlaps.Where(p => !now.Contains(p)).ToList())
+            HashSet<(Collider2D, Collider2D)> still = new HashSet<(Collider2D, Collider2D)>(now);
+            foreach ((Collider2D a, Collider2D b) in s_Overlaps.Where(p => !still.Contains(p)).ToList())
             {
                 s_Overlaps.Remove((a, b));
                 Trigger(a, b, "OnTriggerExit2D");
