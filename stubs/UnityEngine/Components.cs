@@ -19,7 +19,6 @@ namespace UnityEngine
         internal System.Collections.Generic.Dictionary<string, Texture> m_Textures = new System.Collections.Generic.Dictionary<string, Texture>();
 
         public void SetTexture(string name, Texture texture) { m_Textures[name] = texture; }
-        public Texture GetTexture(string name) { return m_Textures.TryGetValue(name, out Texture t) ? t : null; }
     }
 
     public enum RenderTextureFormat { ARGB32 }
@@ -44,9 +43,9 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
-        public string m_LastTrigger;
+        string m_Trigger;
 
-        public void SetTrigger(string name) { m_LastTrigger = name; }
+        public void SetTrigger(string name) { m_Trigger = name; }
     }
 
     public class AudioSource : Behaviour

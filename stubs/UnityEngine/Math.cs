@@ -37,7 +37,6 @@ namespace UnityEngine
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
         public static Vector3 up { get { return new Vector3(0, 1, 0); } }
         public static Vector3 down { get { return new Vector3(0, -1, 0); } }
-        public static Vector3 right { get { return new Vector3(1, 0, 0); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public Vector3 normalized { get { float m = magnitude; return m > 1e-6f ? this / m : zero; } }
@@ -54,7 +53,6 @@ namespace UnityEngine
         public override int GetHashCode() { return x.GetHashCode() ^ y.GetHashCode() ^ z.GetHashCode(); }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
-        public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
         {
@@ -94,7 +92,7 @@ namespace UnityEngine
         // Unity's order: z, then x, then y
         public static Quaternion Euler(float x, float y, float z)
         {
-            return AxisAngle(Vector3.up, y) * AxisAngle(Vector3.right, x) * AxisAngle(Vector3.forward, z);
+            return AxisAngle(Vector3.up, y) * AxisAngle(new Vector3(1, 0, 0), x) * AxisAngle(Vector3.forward, z);
         }
 
         public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
@@ -198,10 +196,6 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
-        public static float Clamp(float v, float a, float b) { return v < a ? a : v > b ? b : v; }
-        public static float Abs(float v) { return Math.Abs(v); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
     }
 
     public static class Random
@@ -212,6 +206,5 @@ namespace UnityEngine
 
         public static int Range(int min, int max) { return max <= min ? min : s_Rand.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)s_Rand.NextDouble() * (max - min); }
-        public static float value { get { return (float)s_Rand.NextDouble(); } }
     }
 }

@@ -255,12 +255,8 @@ namespace UnityEngine
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public void Rotate(Vector3 euler) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(euler); }
-
-        public Vector3 TransformPoint(Vector3 p) { return position + rotation * p; }
-        public Vector3 InverseTransformPoint(Vector3 p) { return Quaternion.Inverse(rotation) * (p - position); }
 
         // "a/b/c" below this transform; empty parts are skipped
         public Transform Find(string path)

@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return 1f / 60f; } }
         public static float time { get { return Engine.s_Time; } }
-        public static int frameCount { get { return Engine.s_Frame; } }
     }
 
     public enum KeyCode { None, Escape, Space, Return }
@@ -21,7 +20,6 @@ namespace UnityEngine
     {
         public Vector2 position;
         public TouchPhase phase;
-        public int fingerId;
     }
 
     public static class Input
