@@ -575,7 +575,7 @@ namespace UnityEngine
                 }
             }
             Vector3 p = target.transform.position;
-            return SceneObjects().Where(g => g.activeInHierarchy && g.transform is RectTransform rt
+            return !target.activeInHierarchy ? null : SceneObjects().Where(g => g.activeInHierarchy && g.transform is RectTransform rt
                     && Math.Abs(rt.position.x - p.x) <= rt.m_Size.x / 2 && Math.Abs(rt.position.y - p.y) <= rt.m_Size.y / 2)
                 .SelectMany(g => g.m_Components.OfType<T>()).LastOrDefault();
         }

@@ -196,6 +196,7 @@ namespace UnityEngine
     public static class Mathf
     {
         public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
     }
 
     public static class Random

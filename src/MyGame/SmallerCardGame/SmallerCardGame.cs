@@ -706,6 +706,10 @@ public class SmallerCardGame : MonoBehaviour
                     int tempIndex = i + 1;
 
                     int defaultId = int.Parse(dataList[i]);
+                    if (defaultId == SpecialAdsId)
+                    {
+                        AdsIndex = tempIndex;
+                    }
 
                     dgIndexList.Add(tempIndex);
                     Create_DgItem(tempIndex, defaultId);

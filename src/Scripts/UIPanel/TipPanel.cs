@@ -176,12 +176,12 @@ public class TipPanel : UIBase
                     else if (GetStr.Split('|')[i].Split(':')[0] == "20009")
                     {
                         
-                        PlayerData.Instance.AddCoin((decimal)(4800 * (int)PlayerData.Instance.allCoin));
+                        PlayerData.Instance.AddCoin(4800 * (decimal)PlayerData.Instance.allCoin);
 
                     }
                     else if (GetStr.Split('|')[i].Split(':')[0] == "20010")
                     {
-                        PlayerData.Instance.AddCoin((decimal)(28800 * (int)PlayerData.Instance.allCoin));
+                        PlayerData.Instance.AddCoin(28800 * (decimal)PlayerData.Instance.allCoin);
 
                     }
                     else if (GetStr.Split('|')[i].Split(':')[0] == "20011")

@@ -67,7 +67,7 @@ public class LoadGame : MonoBehaviour
             {
                 PlayerData.Instance.isFiveIncome = false;
                 PlayerData.Instance.incomeTimer = 0.0f;
-                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal();
+                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal() > 0 ? 1 + SingletonNoMono<RCUILogic>.Instance.GetBufferVal() : 0;
             }
             else
             {
@@ -84,7 +84,7 @@ public class LoadGame : MonoBehaviour
             {
                 PlayerData.Instance.istwoIncome = false;
                 PlayerData.Instance.incomeTimer = 0.0f;
-                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal();
+                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal() > 0 ? 1 + SingletonNoMono<RCUILogic>.Instance.GetBufferVal() : 0;
 
             }
             else
@@ -100,7 +100,7 @@ public class LoadGame : MonoBehaviour
             {
                 PlayerData.Instance.istwoIncome = false;
                 PlayerData.Instance.incomeTimer = 0.0f;
-                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal();
+                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal() > 0 ? 1 + SingletonNoMono<RCUILogic>.Instance.GetBufferVal() : 0;
             }
             else
             {

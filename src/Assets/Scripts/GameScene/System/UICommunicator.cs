@@ -107,7 +107,7 @@ public class UICommunicator : MonoSingleton<UICommunicator>
             MainPanel mainPanel = (MainPanel)UIManage.Instance.GetPanel("MainPanel");
             if (mainPanel != null)
             {
-                mainPanel._scGame.GameAdsCar(PlayerData.Instance.CarMaxLevel - 2);
+                mainPanel._scGame.GameAdsCar(Mathf.Max(1, PlayerData.Instance.CarMaxLevel - 2));
             }
         }
             
