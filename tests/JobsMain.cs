@@ -209,6 +209,8 @@ public class JobsQuitAndSave
         Assert.Equal("确定退出游戏？", s.Text("TipPanel/QuitGame/Title"));
         s.Do("click TipPanel/QuitGame/Cancel");
         Assert.False(s.Shows("TipPanel/"));
+        Assert.StartsWith("nothing to click at TipPanel/BtnList/Liqu", s.Do("click TipPanel/BtnList/Liqu")[0]);
+        Assert.False(s.Shows("GamePanel/"));
         s.Do("key Escape");
         s.Do("click TipPanel/QuitGame/QuitBtn");
         Assert.True(s.Exited);

@@ -99,6 +99,37 @@ public class RulesShop
         wheel.Hide();
     }
 
+    // the wheel's 4 h and 24 h prizes: 4800 and 28800 times the coins per 3 s, past what an int holds
+    [Theory]
+    [InlineData(EGlobalPropID.FourCoinIncome, 4800)]
+    [InlineData(EGlobalPropID.DayCoinIncome, 28800)]
+    public void WheelCoinPrizesPayHoursOfTheIncome(EGlobalPropID prize, int times)
+    {
+        PlayerData.Instance.allCoin = 500000;
+        Logic.showTip(3, (int)prize + ":1", null);
+        Engine.Frame();
+        decimal before = PlayerData.Instance.GetMoney();
+        Engine.Click(UIManage.Instance.GetPanel("TipPanel").transform.Find("BtnList/Liqu").gameObject);
+        Assert.Equal(before + times * 500000m, PlayerData.Instance.GetMoney());
+    }
+
+    // at an x2 boost's end the income multiplier is again the one the shop sets for the owned bonus (0: none)
+    [Theory]
+    [InlineData(1, 1.1f)]
+    [InlineData(0, 0f)]
+    public void BoostEndGivesBackTheIncomeOfTheOwnedBonus(int buffer, float gain)
+    {
+        Levels(0, buffer);
+        (PlayerData.Instance.istwoIncome, PlayerData.Instance.incomeTimer) = (true, 179.9f);
+        Engine.Frame();
+        Assert.Equal(2 + Logic.GetBufferVal(), PlayerData.Instance.Gain);
+        Engine.Run(0.2f);
+        Assert.False(PlayerData.Instance.istwoIncome);
+        Assert.Equal(gain, PlayerData.Instance.Gain);
+        Levels(0, 0);
+        PlayerData.Instance.Gain = 0;
+    }
+
     [Theory]
     [InlineData(9, 2, false)]    // under 10 min
     [InlineData(11, 2, true)]
