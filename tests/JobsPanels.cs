@@ -1,5 +1,6 @@
 // Job tests (JOBS.md 13..15; 16, the ad callbacks, runs wherever an ad is watched): shop, turntable, offline profit.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using Xunit;
 
@@ -81,7 +82,7 @@ public class JobsTurnTable
             Collect(s);
         }
         s.Do("click TurnTablePanel/FunBtn/btnFree");
-        s.Do("wait 4");
+        s.Do("wait 8.5");
         Assert.False(s.Shows("TipPanel/"));
 
         for (int i = 0; i < 6 && Diamonds(s) >= 20; i++)
@@ -91,7 +92,7 @@ public class JobsTurnTable
         }
         int diamonds = Diamonds(s);
         s.Do("click TurnTablePanel/FunBtn/btnBuy");
-        s.Do("wait 4");
+        s.Do("wait 8.5");
         Assert.False(s.Shows("TipPanel/"));
         Assert.Equal(diamonds, Diamonds(s));
 
@@ -105,15 +106,28 @@ public class JobsTurnTable
 
     static int Diamonds(Session s) { return int.Parse(s.Text("Top/Diamond/txtDiamond")); }
 
-    // the wheel slows onto a prize: its tip; Liqu pays it (diamonds, coins or the income bonus change)
+    // the wheel turns 5 s at full speed, then slows onto a prize: its tip; Liqu pays it (diamonds or coins change;
+    // a boost is on, the income bonus changing unless that boost already ran)
     static void Collect(Session s)
     {
-        s.Do("wait 4");
+        s.Do("wait 8.5");
         Assert.Equal("恭喜获得", s.Text("TipPanel/LuckyTurnTable/Title"));
         string before = s.Text("txtDiamond") + " " + s.Text("txtCoin") + " " + s.Text("txtCoinAddition");
         s.Do("click TipPanel/BtnList/Liqu");
         Assert.False(s.Shows("TipPanel/"));
-        Assert.NotEqual(before, s.Text("txtDiamond") + " " + s.Text("txtCoin") + " " + s.Text("txtCoinAddition"));
+        string after = s.Text("txtDiamond") + " " + s.Text("txtCoin") + " " + s.Text("txtCoinAddition");
+        s.Do("focus off");
+        Dictionary<string, string> save = s.Save();
+        s.Do("focus on");
+        string boost = save["GetStr"] == "20007:1" ? "isFiveIncome" : save["GetStr"] == "20008:1" ? "istwoIncome" : null;
+        if (boost != null)
+        {
+            Assert.Equal("1", save[boost]);
+        }
+        else
+        {
+            Assert.NotEqual(before, after);
+        }
     }
 }
 

@@ -48,6 +48,12 @@ public class RulesParts
         main.Show();
         Engine.Frame();
         Assert.False(raw.texture == null);
+
+        RenderIdleUnit unit = new RenderIdleUnit(raw);
+        Assert.Null(unit.GetIdleName()); // no car yet
+        unit.ShowCar("Car_2", Vector3.zero, Vector3.one);
+        Assert.Equal("Car_2", unit.GetIdleName());
+        unit.ReleaseSourse();
     }
 
     [Fact]
@@ -144,6 +150,10 @@ public class RulesParts
         Assert.Equal((new Vector3(30, 40, 0), new Vector3(30, 0, 40)), (go.transform.localPosition, thumb.pDir));
         TouchAt(300, 400);
         Assert.Equal((new Vector3(60, 80, 0), new Vector3(60, 0, 80)), (go.transform.localPosition, thumb.pDir));
+        Input.SetTouches(new Touch { position = new Vector2(cam.position.x + 30, cam.position.y + 40), phase = TouchPhase.Moved },
+            new Touch { position = new Vector2(cam.position.x - 50, cam.position.y), phase = TouchPhase.Moved, fingerId = 1 });
+        Engine.Frame();
+        Assert.Equal(new Vector3(30, 40, 0), go.transform.localPosition); // a second finger does not move it
         thumb.OnPress(false);
         Assert.Equal((Vector3.zero, Vector3.zero), (go.transform.localPosition, thumb.pDir));
         TouchAt(30, 40);

@@ -79,6 +79,24 @@ public class RulesShop
         Levels(0, 0);
     }
 
+    // btnBuyCar on the main panel checks and takes the price less the owned discount
+    [Fact]
+    public void BuyCarPaysThePriceLessTheOwnedDiscount()
+    {
+        if (!GameFixture.Main.gameObject.activeSelf)
+        {
+            GameFixture.Main.Show();
+        }
+        GameFixture.Main._scGame.SetLevelInfo("4|1:1|0|0|0");
+        (PlayerData.Instance.CarMaxLevel, PlayerData.Instance.pListShopCar[0]) = (1, "1|0");
+        Levels(1, 0);
+        Engine.Frame();
+        PlayerData.Instance.AddMoney(95 - PlayerData.Instance.GetMoney());
+        Assert.True(Engine.Click(GameFixture.Main.transform.Find("FunBtn/btnBuyCar").gameObject));
+        Assert.Equal((0m, "1|100"), (PlayerData.Instance.GetMoney(), PlayerData.Instance.pListShopCar[0]));
+        Levels(0, 0);
+    }
+
     [Fact]
     public void WheelOddsSumTo100OnePerPrizeAndTheInfoListsThem()
     {

@@ -126,10 +126,10 @@ namespace UnityEngine
                         {
                             Send(b, "OnDisable", null);
                         }
+                        // coroutines stop; invokes go on, as in Unity
                         if (b is MonoBehaviour mb)
                         {
                             StopCoroutines(mb);
-                            mb.CancelInvoke();
                         }
                     }
                 }

@@ -335,6 +335,7 @@ namespace UnityEngine
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.s_Invokes.RemoveAll(i => i.m_Owner == this); }
+        public void CancelInvoke(string methodName) { Engine.s_Invokes.RemoveAll(i => i.m_Owner == this && i.m_Method == methodName); }
     }
 
     public class Coroutine

@@ -324,6 +324,10 @@ public class SmallerCardGame : MonoBehaviour
                 }
             }
             ClearSomeItem(bgIndexList, dgIndexList, numIndexList);
+            if (AdsIndex > index)
+            {
+                AdsIndex = -1;
+            }
         }
     }
 
@@ -1675,6 +1679,7 @@ public class SmallerCardGame : MonoBehaviour
             BgDic.Clear();
             DgDic.Clear();
             NumDic.Clear();
+            AdsIndex = -1;
 
             removeBgItems.Clear();
             removeDgItems.Clear();

@@ -298,7 +298,7 @@ public class GamePanel : UIBase
 
                 case LevelStata.EndLess:
 
-                    numText += 0.5f;
+                    numText += 30f * Time.deltaTime;
 
                     if (numText < 1000)
                     {
@@ -434,7 +434,10 @@ public class GamePanel : UIBase
     /// </summary>
     public void ADDoubleAwardCallBack()
     {
-        AddLevel();
+        if (mLevelState == LevelStata.Common)
+        {
+            AddLevel();
+        }
         PlayerData.Instance.AddDiamond(diamond * 2);
         PlayerData.Instance.AddCoin(coin * 2);
 

@@ -21,6 +21,7 @@ public class LoadGame : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        mInstance = this;
         if (m_bIsInit)
         {
             PlayerData.Instance.Load();

@@ -117,7 +117,7 @@ public class TurnTablePanel : UIBase
 		{
             if (curRotateTime < maxRotateTime)
             {
-                curRotateTime++;
+                curRotateTime += Time.deltaTime;
             }
             else
             {

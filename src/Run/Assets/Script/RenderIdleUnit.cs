@@ -137,7 +137,7 @@ public class RenderIdleUnit
     public string GetIdleName()
     {
         string idleName = null;
-        if (IdleRoot != null)
+        if (IdleRoot != null && IdleRoot.childCount > 0)
         {
             idleName = IdleRoot.transform.GetChild(0).name;
         }

@@ -54,7 +54,7 @@ public class JoystickThumb : MonoBehaviour
                 Touch t = Input.GetTouch(i);
                 if (t.phase == TouchPhase.Began || t.phase == TouchPhase.Moved || t.phase == TouchPhase.Stationary)
                 {
-                    if (m_bIsPressed)
+                    if (m_bIsPressed && t.fingerId == pClickGestureID)
                     {
                         Ray ray = UIManage.Instance.pCamera2D.ScreenPointToRay(t.position);
                         RaycastHit Hit;

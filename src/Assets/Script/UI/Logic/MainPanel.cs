@@ -234,6 +234,7 @@ public class MainPanel : UIBase, ISmallerCard
 
         RefreshCost();
 
+        CancelInvoke("UpCoin");
         InvokeRepeating("UpCoin", 0, 3);
         DisPlayRenderIdle();
 
@@ -357,12 +358,12 @@ public class MainPanel : UIBase, ISmallerCard
 
             tempCarCost = decimal.Truncate(tempCarCost * 1 + 0.5m) / 1;
 
-            bool tempIsEnough = PlayerData.Instance.EnoughMoney(CarCost);
+            bool tempIsEnough = PlayerData.Instance.EnoughMoney(tempCarCost);
             if (tempIsEnough)
             {
                 if (BtnAddCar(CarID))
                 {
-                    PlayerData.Instance.ReductMoney(CarCost);
+                    PlayerData.Instance.ReductMoney(tempCarCost);
                 }
                 else
                 {

@@ -17,7 +17,7 @@ public class SmallerCardResource {
 
     private static GameObject GetSmallerCardResource() {
         if (!ResourceDic.ContainsKey(ResourceSmallerCard)) {
-            GameObject gameObject = (GameObject)Resources.Load(Path.Combine(ResourcePath, ResourceSmallerCard));
+            GameObject gameObject = (GameObject)Resources.Load(ResourcePath + "/" + ResourceSmallerCard);
             ResourceDic.Add(ResourceSmallerCard, gameObject);
         }
         return ResourceDic[ResourceSmallerCard];
