@@ -91,9 +91,13 @@ public class RulesShop
         (PlayerData.Instance.CarMaxLevel, PlayerData.Instance.pListShopCar[0]) = (1, "1|0");
         Levels(1, 0);
         Engine.Frame();
+        GameObject buy = GameFixture.Main.transform.Find("FunBtn/btnBuyCar").gameObject;
         PlayerData.Instance.AddMoney(95 - PlayerData.Instance.GetMoney());
-        Assert.True(Engine.Click(GameFixture.Main.transform.Find("FunBtn/btnBuyCar").gameObject));
+        Assert.True(Engine.Click(buy));
         Assert.Equal((0m, "1|100"), (PlayerData.Instance.GetMoney(), PlayerData.Instance.pListShopCar[0]));
+        PlayerData.Instance.AddMoney(110);
+        Assert.True(Engine.Click(buy));
+        Assert.Equal((8m, 3), (PlayerData.Instance.GetMoney(), GameFixture.Main._scGame.GetLevelInfo().Split(':')[1].Count(c => c == '1'))); // 107 less 5 %
         Levels(0, 0);
     }
 
