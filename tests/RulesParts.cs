@@ -49,11 +49,13 @@ public class RulesParts
         Engine.Frame();
         Assert.False(raw.texture == null);
 
-        RenderIdleUnit unit = new RenderIdleUnit(raw);
+        GameObject image = Object.Instantiate(raw.gameObject);
+        RenderIdleUnit unit = new RenderIdleUnit(image.GetComponent<RawImage>());
         Assert.Null(unit.GetIdleName()); // no car yet
         unit.ShowCar("Car_2", Vector3.zero, Vector3.one);
         Assert.Equal("Car_2", unit.GetIdleName());
         unit.ReleaseSourse();
+        Object.Destroy(image);
     }
 
     [Fact]
