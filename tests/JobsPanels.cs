@@ -107,7 +107,7 @@ public class JobsTurnTable
     static int Diamonds(Session s) { return int.Parse(s.Text("Top/Diamond/txtDiamond")); }
 
     // the wheel turns 5 s at full speed, then slows onto a prize: its tip; Liqu pays it (diamonds or coins change;
-    // a boost is on, the income bonus changing unless that boost already ran)
+    // a boost prize sets its boost, which shows nothing new while that boost already runs)
     static void Collect(Session s)
     {
         s.Do("wait 8.5");
