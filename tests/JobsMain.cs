@@ -1,10 +1,10 @@
-// Job tests (JOBS.md 1..8): the main panel through the player, as a person types it.
+// Job tests: the main panel through the player, as a person types it.
 using System.Collections.Generic;
 using Xunit;
 
 public class JobsStart
 {
-    // job 1: loading, the main panel of a new player; bad input is answered and the game goes on
+    // loading, the main panel of a new player; bad input is answered and the game goes on
     [Fact]
     public void LoadsToTheMainPanelAndAnswersBadCommands()
     {
@@ -33,7 +33,7 @@ public class JobsStart
 
 public class JobsMainPanel
 {
-    // jobs 2 and 6: the read-outs, coins every 3 s in k form, the music switch and its save
+    // the read-outs, coins every 3 s in k form, the music switch and its save
     [Fact]
     public void ShowsReadOutsGrowsCoinsAndSwitchesMusic()
     {
@@ -66,7 +66,7 @@ public class JobsMainPanel
         Assert.Equal("音乐开", s.Text("btnSetting/imgOn"));
     }
 
-    // job 3: buying cars, the price rising 7 %, a full board, too few coins
+    // buying cars, the price rising 7 %, a full board, too few coins
     [Fact]
     public void BuysCarsUntilTheBoardIsFullOrTheCoinsRunOut()
     {
@@ -104,7 +104,7 @@ public class JobsBoard
 {
     static string Slot(int i) { return Session.Board + "BgNode/BgItem(Clone)[" + i + "]"; }
 
-    // job 4: merge, move, swap and recycle by drag; the gift box and the ad box (top car level 8)
+    // merge, move, swap and recycle by drag; the gift box and the ad box (top car level 8)
     [Fact]
     public void MergesMovesSwapsRecyclesAndDropsBoxes()
     {
@@ -160,7 +160,7 @@ public class JobsBoard
         }
     }
 
-    // job 5: the level-up tip (Liqu pays, "20006" adds a slot) and the unlock tip (ADLiQu pays twice)
+    // the level-up tip (Liqu pays, "20006" adds a slot) and the unlock tip (ADLiQu pays twice)
     [Fact]
     public void RewardTipsPayOnceOrTwice()
     {
@@ -190,7 +190,7 @@ public class JobsBoard
 
 public class JobsQuitAndSave
 {
-    // jobs 7 and 8: focus off saves; Escape, Cancel, QuitBtn quits with the save; a restart brings it all back
+    // focus off saves; Escape, Cancel, QuitBtn quits with the save; a restart brings it all back
     [Fact]
     public void QuitTipSavesAndARestartRestores()
     {

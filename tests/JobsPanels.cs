@@ -1,4 +1,4 @@
-// Job tests (JOBS.md 13..15; 16, the ad callbacks, runs wherever an ad is watched): shop, turntable, offline profit.
+// Job tests (the ad callbacks run wherever an ad is watched): shop, turntable, offline profit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -6,7 +6,7 @@ using Xunit;
 
 public class JobsShop
 {
-    // job 13: rows by the top car level (8); coins, diamonds, too few, the ad row; discount and bonus levels
+    // rows by the top car level (8); coins, diamonds, too few, the ad row; discount and bonus levels
     [Fact]
     public void BuysCarsAndLevelsInTheShop()
     {
@@ -62,7 +62,7 @@ public class JobsShop
 
 public class JobsTurnTable
 {
-    // job 14: a new day gives the free spins back; free spins through the ad until none are left; btnBuy spends
+    // a new day gives the free spins back; free spins through the ad until none are left; btnBuy spends
     // the diamonds (too few: no spin); each prize tip pays; btnInfo shows the odds; btnClose
     [Fact]
     public void SpinsForFreeAndForDiamonds()
@@ -139,7 +139,7 @@ public class JobsOffline
             ("pOffLineTime", (DateTime.Now - away).ToString(CultureInfo.InvariantCulture))));
     }
 
-    // job 15: 11 h away pays 10 h (19 coins per 3 s x 12000) twice; after a quit just now: no panel
+    // 11 h away pays 10 h (19 coins per 3 s x 12000) twice; after a quit just now: no panel
     [Fact]
     public void PaysTenHoursAtMostTwiceAndNothingUnderTenMinutes()
     {

@@ -1,11 +1,11 @@
-// Job tests (JOBS.md 9..12): races through the player; the taps come from the race line's "road ahead".
+// Job tests: races through the player; the taps come from the race line's "road ahead".
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Xunit;
 
 public class JobsCommonRace
 {
-    // job 9: countdown, progress in %, a race won with taps; BtnAward collects, BtnAD doubles through the ad
+    // countdown, progress in %, a race won with taps; BtnAward collects, BtnAD doubles through the ad
     [Fact]
     public void WinsWithTapsAndCollectsOnceThenTwice()
     {
@@ -37,7 +37,7 @@ public class JobsCommonRace
         Assert.Equal("10", s.Text("Top/Diamond/txtDiamond"));
     }
 
-    // job 10: no tap at the turn: the revive panel counts down, BtnFuHuo revives; run out: lose panel, BtnReturn
+    // no tap at the turn: the revive panel counts down, BtnFuHuo revives; run out: lose panel, BtnReturn
     [Fact]
     public void CrashesRevivesAndLoses()
     {
@@ -74,7 +74,7 @@ public class JobsEndless
 {
     static string Fog(Session s) { return Regex.Match(s.Text("race") ?? "", "fog (.*)$").Groups[1].Value; }
 
-    // job 11: from level 38, distance in M, a teleport point grows the road (the fog changes), record or not
+    // from level 38, distance in M, a teleport point grows the road (the fog changes), record or not
     [Fact]
     public void RunsTheEndlessRoadAndKeepsTheRecord()
     {
@@ -110,7 +110,7 @@ public class JobsEndless
 
 public class JobsTutorial
 {
-    // job 12: a new player: step 1 starts a race, step 2's button runs it, step 3 buys the first car, step 4 ends it
+    // a new player: step 1 starts a race, step 2's button runs it, step 3 buys the first car, step 4 ends it
     [Fact]
     public void GuidesANewPlayerThroughFourSteps()
     {

@@ -1,4 +1,4 @@
-// Parts that others call (JOBS 17..24): the car model view, loaders, the pool, the system lifecycle, the joystick,
+// Parts that others call: the car model view, loaders, the pool, the system lifecycle, the joystick,
 // the small panels.
 using System.Linq;
 using UnityEngine;
