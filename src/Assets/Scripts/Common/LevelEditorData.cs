@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using PackJson;
+using LitJson;
 
 public class LevelEditorData
 {

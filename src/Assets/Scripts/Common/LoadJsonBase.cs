@@ -1,4 +1,4 @@
-using PackJson;
+using LitJson;
 using UnityEngine;
 
 public class LoadJsonBase

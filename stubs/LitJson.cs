@@ -1,8 +1,8 @@
-// Stand-in for the PackJson reader (LitJson-style, not served): JsonData over Newtonsoft.Json's tokens.
+// Stand-in for LitJson (not served): JsonData over Newtonsoft.Json's tokens.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
-namespace PackJson
+namespace LitJson
 {
     public class JsonData
     {
