@@ -7,7 +7,7 @@ using Xunit;
 [Collection("Engine")]
 public class RulesPlayer
 {
-    static RCUILogic Logic => SingletonNoMono<RCUILogic>.Instance;
+    static RCUILogic Logic => RCUILogic.Instance;
 
     [Fact]
     public void ZeroUpdateDataIsTrueOnceOnANewDayAndTheDayIsSaved()

@@ -8,7 +8,7 @@ using Xunit;
 [Collection("Engine")]
 public class RulesShop
 {
-    static RCUILogic Logic => SingletonNoMono<RCUILogic>.Instance;
+    static RCUILogic Logic => RCUILogic.Instance;
     static WDShopPanel Shop => (WDShopPanel)UIManage.Instance.GetPanel("WDShopPanel");
 
     static string Shown(Transform row, params string[] names) => names.Single(n => row.Find(n).gameObject.activeSelf);

@@ -52,13 +52,13 @@ public class LoadGame : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if (SingletonNoMono<SystemCaller>.Instance.QuitGameCtr() == 1)
+            if (SystemCaller.Instance.QuitGameCtr() == 1)
             {
-                SingletonNoMono<SystemCaller>.Instance.QuitGame();
+                SystemCaller.Instance.QuitGame();
             }
             else
             {
-                SingletonNoMono<RCUILogic>.Instance.showTip(4, null, null);
+                RCUILogic.Instance.showTip(4, null, null);
             }
         }
 
@@ -68,12 +68,12 @@ public class LoadGame : MonoBehaviour
             {
                 PlayerData.Instance.isFiveIncome = false;
                 PlayerData.Instance.incomeTimer = 0.0f;
-                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal() > 0 ? 1 + SingletonNoMono<RCUILogic>.Instance.GetBufferVal() : 0;
+                PlayerData.Instance.Gain = RCUILogic.Instance.GetBufferVal() > 0 ? 1 + RCUILogic.Instance.GetBufferVal() : 0;
             }
             else
             {
                 PlayerData.Instance.incomeTimer += Time.deltaTime;
-                PlayerData.Instance.Gain = 5f + SingletonNoMono<RCUILogic>.Instance.GetBufferVal();
+                PlayerData.Instance.Gain = 5f + RCUILogic.Instance.GetBufferVal();
 
             }
         }
@@ -85,12 +85,12 @@ public class LoadGame : MonoBehaviour
             {
                 PlayerData.Instance.istwoIncome = false;
                 PlayerData.Instance.incomeTimer = 0.0f;
-                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal() > 0 ? 1 + SingletonNoMono<RCUILogic>.Instance.GetBufferVal() : 0;
+                PlayerData.Instance.Gain = RCUILogic.Instance.GetBufferVal() > 0 ? 1 + RCUILogic.Instance.GetBufferVal() : 0;
 
             }
             else
             {
-                PlayerData.Instance.Gain = 2f + SingletonNoMono<RCUILogic>.Instance.GetBufferVal();
+                PlayerData.Instance.Gain = 2f + RCUILogic.Instance.GetBufferVal();
 
             }
         }
@@ -101,11 +101,11 @@ public class LoadGame : MonoBehaviour
             {
                 PlayerData.Instance.istwoIncome = false;
                 PlayerData.Instance.incomeTimer = 0.0f;
-                PlayerData.Instance.Gain = SingletonNoMono<RCUILogic>.Instance.GetBufferVal() > 0 ? 1 + SingletonNoMono<RCUILogic>.Instance.GetBufferVal() : 0;
+                PlayerData.Instance.Gain = RCUILogic.Instance.GetBufferVal() > 0 ? 1 + RCUILogic.Instance.GetBufferVal() : 0;
             }
             else
             {
-                PlayerData.Instance.Gain = 7f + SingletonNoMono<RCUILogic>.Instance.GetBufferVal();
+                PlayerData.Instance.Gain = 7f + RCUILogic.Instance.GetBufferVal();
             }
         }
     }

@@ -88,7 +88,7 @@ public class TurnTablePanel : UIBase
 		}
 		else if (go == btnFree.gameObject) 
 		{
-            SingletonNoMono<SystemCaller>.Instance.DisplayADNotify("3");
+            SystemCaller.Instance.DisplayADNotify("3");
 		}
 	}
 
@@ -168,7 +168,7 @@ public class TurnTablePanel : UIBase
                 prop = SetGetStr(EGlobalPropID.fiveIncome, 1);
                 break;
         }
-        SingletonNoMono<RCUILogic>.Instance.showTip(3, prop, null);
+        RCUILogic.Instance.showTip(3, prop, null);
     }
 
     string SetGetStr(EGlobalPropID propId, int num)

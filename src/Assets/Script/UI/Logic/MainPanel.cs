@@ -75,14 +75,14 @@ public class MainPanel : UIBase, ISmallerCard
         DisPlayRenderIdle();
         if (level <= 50)
         {
-            SingletonNoMono<RCUILogic>.Instance.showTip(1, CarData.GetCoin[level - 1], CarData.GetCoin[level - 1]);
+            RCUILogic.Instance.showTip(1, CarData.GetCoin[level - 1], CarData.GetCoin[level - 1]);
         }
         SmallerCardShareData.UnLockLevel = PlayerData.Instance.CarMaxLevel;
     }
 
     public void ClickAdsGift()
     {
-        SingletonNoMono<SystemCaller>.Instance.DisplayADNotify("9");
+        SystemCaller.Instance.DisplayADNotify("9");
     }
 
     /// <summary>
@@ -129,7 +129,7 @@ public class MainPanel : UIBase, ISmallerCard
             PlayerData.Instance.pLevel++;
             PlayerData.Instance.pExp = 0;
 
-            SingletonNoMono<RCUILogic>.Instance.showTip(2, CarData.CarGet[PlayerData.Instance.pLevel - 1], null);
+            RCUILogic.Instance.showTip(2, CarData.CarGet[PlayerData.Instance.pLevel - 1], null);
         }
 
         imgLevelBar.fillAmount = (float)PlayerData.Instance.pExp / (float)CarData.CarMaxExp[PlayerData.Instance.pLevel - 1];
@@ -247,7 +247,7 @@ public class MainPanel : UIBase, ISmallerCard
             UIManage.Instance.GetPanel("GuidePanel").Show();
         }
 
-        SingletonNoMono<SystemCaller>.Instance.DisplayBannerNotify("2");
+        SystemCaller.Instance.DisplayBannerNotify("2");
         #endregion
         SmallerCardShareData.UnLockLevel = PlayerData.Instance.CarMaxLevel;
     }
@@ -348,9 +348,9 @@ public class MainPanel : UIBase, ISmallerCard
         {
             float DisCount = 0;
 
-            if (SingletonNoMono<RCUILogic>.Instance.GetCurDisCountLvl() != 0)
+            if (RCUILogic.Instance.GetCurDisCountLvl() != 0)
             {
-                DisCount = SingletonNoMono<RCUILogic>.Instance.GetDisCountVal();
+                DisCount = RCUILogic.Instance.GetDisCountVal();
             }
 
 
@@ -403,7 +403,7 @@ public class MainPanel : UIBase, ISmallerCard
         UpdateResourceUI();
         mIdleUnitCar.pIdleTrans.localEulerAngles = new Vector3(0, RotationY, 0);
         RotationY++;
-        txtCoin.text = SingletonNoMono<RCUILogic>.Instance.ChangeBigNumToKMB(PlayerData.Instance.GetMoney()).ToString();
+        txtCoin.text = RCUILogic.Instance.ChangeBigNumToKMB(PlayerData.Instance.GetMoney()).ToString();
 
         PlayerData.Instance.CarStr = _scGame.GetLevelInfo();
         ChangeTextSize(PlayerData.Instance.CoinMainNum, (ulong)PlayerData.Instance.GetMoney());
@@ -451,11 +451,11 @@ public class MainPanel : UIBase, ISmallerCard
         txtDiamond.text = PlayerData.Instance.GetDiamond().ToString();
         if(PlayerData.Instance.Gain == 0)
         {
-            txtCoinAddSpeed.text = SingletonNoMono<RCUILogic>.Instance.ChangeBigNumToKMB((decimal)(PlayerData.Instance.allCoin * (PlayerData.Instance.Gain + 1)));
+            txtCoinAddSpeed.text = RCUILogic.Instance.ChangeBigNumToKMB((decimal)(PlayerData.Instance.allCoin * (PlayerData.Instance.Gain + 1)));
         }
         else
         {
-            txtCoinAddSpeed.text = SingletonNoMono<RCUILogic>.Instance.ChangeBigNumToKMB((decimal)(PlayerData.Instance.allCoin * PlayerData.Instance.Gain));
+            txtCoinAddSpeed.text = RCUILogic.Instance.ChangeBigNumToKMB((decimal)(PlayerData.Instance.allCoin * PlayerData.Instance.Gain));
         }
         
         txtCoinAddition.text = (PlayerData.Instance.Gain + 1) * 100 + "%";
@@ -516,7 +516,7 @@ public class MainPanel : UIBase, ISmallerCard
         TempNextPrice -= TempNextPrice * (decimal)DisCount;
         TempNextPrice = decimal.Truncate(TempNextPrice * 1 + 0.5m) / 1;
         CarCost = TempNextPrice;
-        txtCost.text = SingletonNoMono<RCUILogic>.Instance.ChangeBigNumToKMB(TempNextPrice);
+        txtCost.text = RCUILogic.Instance.ChangeBigNumToKMB(TempNextPrice);
     }
 
     IEnumerator TipHide(float time,string Text)

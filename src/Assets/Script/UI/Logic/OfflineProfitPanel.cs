@@ -56,7 +56,7 @@ public class OfflineProfitPanel : UIBase
             offlineSeconds = outline.TotalSeconds;
         }
 
-        txtGetGold.text = SingletonNoMono<RCUILogic>.Instance.ChangeBigNumToKMB((decimal)GetOfflineProfit());
+        txtGetGold.text = RCUILogic.Instance.ChangeBigNumToKMB((decimal)GetOfflineProfit());
     }
 
     public override void Hide()

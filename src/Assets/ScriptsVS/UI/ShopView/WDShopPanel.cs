@@ -73,9 +73,9 @@ public class WDShopPanel : UIBase
         {
             case WDShopItem.EBuyType.Coin:
                 float disCount = 0;
-                if (SingletonNoMono<RCUILogic>.Instance.GetCurDisCountLvl() != 0)
+                if (RCUILogic.Instance.GetCurDisCountLvl() != 0)
                 {
-                    disCount = SingletonNoMono<RCUILogic>.Instance.GetDisCountVal();
+                    disCount = RCUILogic.Instance.GetDisCountVal();
                 }
                 decimal cost = decimal.Truncate(costVal - costVal * (decimal)disCount + 0.5m);
                 if (!PlayerData.Instance.EnoughMoney(cost) || !mainPanel.BtnAddCar(itemID))
@@ -124,16 +124,16 @@ public class WDShopPanel : UIBase
         if (buyType == WDPropItem.EPropType.DisCount)
         {
             PlayerData.Instance.DisCountLvl = lvlId;
-            SingletonNoMono<RCUILogic>.Instance.RefreshCurDisCountLvl();
+            RCUILogic.Instance.RefreshCurDisCountLvl();
         }
         else
         {
             PlayerData.Instance.BufferLvl = lvlId;
-            SingletonNoMono<RCUILogic>.Instance.RefreshCurBufferLvl();
+            RCUILogic.Instance.RefreshCurBufferLvl();
             //加速(2倍/5倍)期间由 LoadGame 计算 Gain
             if (!PlayerData.Instance.isFiveIncome && !PlayerData.Instance.istwoIncome)
             {
-                PlayerData.Instance.Gain = 1 + SingletonNoMono<RCUILogic>.Instance.GetBufferVal();
+                PlayerData.Instance.Gain = 1 + RCUILogic.Instance.GetBufferVal();
             }
         }
         PlayerData.Instance.Save();

@@ -93,7 +93,7 @@ public class WDPropItem : MonoBehaviour
         switch (mEPropType)
         {
             case EPropType.DisCount:
-                int iDisCountLvl = SingletonNoMono<RCUILogic>.Instance.GetCurDisCountLvl();
+                int iDisCountLvl = RCUILogic.Instance.GetCurDisCountLvl();
                 if (iDisCountLvl >= mLvlId)
                 {
                     mEPropBuyType = EPropBuyType.UnLock;
@@ -102,7 +102,7 @@ public class WDPropItem : MonoBehaviour
                 {
                     mEPropBuyType = EPropBuyType.Buy;
                     mCoinVal = WDShopData.pDisCountPay[mLvlId - 1];
-                    mTxtCoin.text = SingletonNoMono<RCUILogic>.Instance.ChangeBigNumToKMB(mCoinVal);
+                    mTxtCoin.text = RCUILogic.Instance.ChangeBigNumToKMB(mCoinVal);
                 }
                 else
                 {
@@ -110,7 +110,7 @@ public class WDPropItem : MonoBehaviour
                 }
                 break;
             case EPropType.Buffer:
-                int iBufferLvl = SingletonNoMono<RCUILogic>.Instance.GetCurBufferLvl();
+                int iBufferLvl = RCUILogic.Instance.GetCurBufferLvl();
                 if (iBufferLvl >= mLvlId)
                 {
                     mEPropBuyType = EPropBuyType.UnLock;
@@ -119,7 +119,7 @@ public class WDPropItem : MonoBehaviour
                 {
                     mEPropBuyType = EPropBuyType.Buy;
                     mCoinVal = WDShopData.pBufferPay[mLvlId - 1];
-                    mTxtCoin.text = SingletonNoMono<RCUILogic>.Instance.ChangeBigNumToKMB(mCoinVal);
+                    mTxtCoin.text = RCUILogic.Instance.ChangeBigNumToKMB(mCoinVal);
                 }
                 else
                 {

@@ -159,10 +159,10 @@ public class WDShopItem : MonoBehaviour
         {
             case EBuyType.Coin:
                 float tmpDis = 0;
-                if(SingletonNoMono<RCUILogic>.Instance.GetCurDisCountLvl() != 0)
+                if(RCUILogic.Instance.GetCurDisCountLvl() != 0)
                 {
-                    mTxtDisCount.text = SingletonNoMono<RCUILogic>.Instance.GetDisCountStr();
-                    tmpDis = SingletonNoMono<RCUILogic>.Instance.GetDisCountVal();
+                    mTxtDisCount.text = RCUILogic.Instance.GetDisCountStr();
+                    tmpDis = RCUILogic.Instance.GetDisCountVal();
                     mTxtDisCount.transform.parent.gameObject.SetActive(true);
                 }
                 
@@ -176,7 +176,7 @@ public class WDShopItem : MonoBehaviour
                 mCoinVal = tmpCarCost;
                 tmpCarCost = tmpCarCost - tmpCarCost * (decimal)tmpDis;
                 tmpCarCost = (decimal.Truncate(tmpCarCost*1m+0.5m))/1m;
-                mTxtCoin.text = SingletonNoMono<RCUILogic>.Instance.ChangeBigNumToKMB(tmpCarCost);
+                mTxtCoin.text = RCUILogic.Instance.ChangeBigNumToKMB(tmpCarCost);
                 break;
             case EBuyType.Diamond:
                 mDiamondVal = WDShopData.pDiamond[mLvlId - 1];
@@ -198,7 +198,7 @@ public class WDShopItem : MonoBehaviour
                     OnItemBuy(mLvlId, mEBuyType, mDiamondVal);
                     break;
                 default:
-                    SingletonNoMono<SystemCaller>.Instance.DisplayADNotify("6");
+                    SystemCaller.Instance.DisplayADNotify("6");
                     OnItemBuy(mLvlId, mEBuyType, 0);
                     break;
             }
