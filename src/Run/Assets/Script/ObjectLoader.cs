@@ -4,38 +4,32 @@ public class ObjectLoader
 {
     public static ResGameObject LoadGameObject(string objPath, bool createDefaultInstance = true)
     {
-        ResGameObject res = ResGameObject.Create(objPath, createDefaultInstance);
-        return res;
+        return ResGameObject.Create(objPath, createDefaultInstance);
     }
 
     public static ResTexture2D LoadTexture2D(string objPath)
     {
-        ResTexture2D res = ResTexture2D.Create(objPath);
-        return res;
+        return ResTexture2D.Create(objPath);
     }
 
     public static ResMaterial LoadMaterial(string objPath)
     {
-        ResMaterial res = ResMaterial.Create(objPath);
-        return res;
+        return ResMaterial.Create(objPath);
     }
 
     public static ResTextAsset LoadTextAsset(string objPath)
     {
-        ResTextAsset res = ResTextAsset.Create(objPath);
-        return res;
+        return ResTextAsset.Create(objPath);
     }
 
     public static ResSprite LoadSprite(string objPath)
     {
-        ResSprite res = ResSprite.Create(objPath);
-        return res;
+        return ResSprite.Create(objPath);
     }
 
     public static ResScriptableObject LoadScriptableObject(string objPath)
     {
-        ResScriptableObject res = ResScriptableObject.Create(objPath);
-        return res;
+        return ResScriptableObject.Create(objPath);
     }
 
     public static Sprite GetSpriteBySpriteHolder(string objPath)

@@ -64,10 +64,10 @@ public class LoadingPanel : UIBase
                 //对象池预加载
                 ObjectPool.GetInstance().PrestrainObj();
 
-                GameObject go9 = GameObject.Instantiate(Resources.Load<GameObject>("UI/CameraManger"));
-                GameObject go8 = GameObject.Instantiate(Resources.Load<GameObject>("UI/UICommunicator"));
-                go8.name = "UICommunicator";
-                GameObject go13 = GameObject.Instantiate(Resources.Load<GameObject>("UI/SceneManager"));
+                GameObject.Instantiate(Resources.Load<GameObject>("UI/CameraManger"));
+                GameObject uiCommunicator = GameObject.Instantiate(Resources.Load<GameObject>("UI/UICommunicator"));
+                uiCommunicator.name = "UICommunicator";
+                GameObject.Instantiate(Resources.Load<GameObject>("UI/SceneManager"));
 
                 AddFillAmount(50);
                 yield break;

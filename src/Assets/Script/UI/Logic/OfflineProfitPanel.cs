@@ -67,8 +67,7 @@ public class OfflineProfitPanel : UIBase
 
     double GetOfflineProfit()
     {
-        double temp = PlayerData.Instance.allCoin * (offlineSeconds / 3);
-        return temp;
+        return PlayerData.Instance.allCoin * (offlineSeconds / 3);
     }
 
     #region 事件
@@ -92,7 +91,7 @@ public class OfflineProfitPanel : UIBase
 
     void GetMoney(int times)
     {
-        PlayerData.Instance.AddMoney((decimal)GetOfflineProfit() * (decimal)times);
+        PlayerData.Instance.AddMoney((decimal)GetOfflineProfit() * times);
     }
     #endregion
 

@@ -50,9 +50,7 @@ public class RCUILogic : SingletonNoMono<RCUILogic>
     //贴图路径
     public static Sprite GetSprite(string path)
     {
-        Sprite ReSprite = null;
-        ReSprite = Resources.Load<SpriteHolder>(path).pSprite;
-        return ReSprite;
+        return Resources.Load<SpriteHolder>(path).pSprite;
     }
 
     public void RegisterNotify(IUpdateInfo notify)
