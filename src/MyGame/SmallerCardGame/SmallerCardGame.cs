@@ -355,7 +355,7 @@ public class SmallerCardGame : MonoBehaviour
 
     public bool GameAddCar(int level)
     {
-        if (level > MaxCarLevel || level < 1)
+        if (level > MaxCarLevel || level < MinCarLevel)
         {
             return false;
         }
@@ -1454,17 +1454,17 @@ public class SmallerCardGame : MonoBehaviour
 
         public static void SetBgGoldAniSpeed()
         {
-            foreach (KeyValuePair<int, NumItem> bgPair in NumDic)
+            foreach (KeyValuePair<int, NumItem> numPair in NumDic)
             {
-                bgPair.Value.UpGoldAniSpeed();
+                numPair.Value.UpGoldAniSpeed();
             }
         }
 
         public static void SetBgGoldTextValue()
         {
-            foreach (KeyValuePair<int, NumItem> bgPair in NumDic)
+            foreach (KeyValuePair<int, NumItem> numPair in NumDic)
             {
-                bgPair.Value.UpGoldTextValue();
+                numPair.Value.UpGoldTextValue();
             }
             CalculateOutPutGold();
         }
@@ -1667,9 +1667,9 @@ public class SmallerCardGame : MonoBehaviour
                 Destroy(DgDic[pair.Key].gameObject);
             }
 
-            foreach (KeyValuePair<int, NumItem> dgPair in NumDic)
+            foreach (KeyValuePair<int, NumItem> numPair in NumDic)
             {
-                removeNumItems.Add(dgPair.Key, dgPair.Value);
+                removeNumItems.Add(numPair.Key, numPair.Value);
             }
             foreach (KeyValuePair<int, NumItem> pair in removeNumItems)
             {

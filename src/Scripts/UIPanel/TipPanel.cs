@@ -186,11 +186,11 @@ public class TipPanel : UIBase
                     }
                     else if (GetStr.Split('|')[i].Split(':')[0] == "20011")
                     {
-                        PlayerData.Instance.AddDiamond(decimal.Parse("10"));
+                        PlayerData.Instance.AddDiamond(10);
                     }
                     else if (GetStr.Split('|')[i].Split(':')[0] == "20012")
                     {
-                        PlayerData.Instance.AddDiamond(decimal.Parse("30"));
+                        PlayerData.Instance.AddDiamond(30);
                     }
                 }
             }

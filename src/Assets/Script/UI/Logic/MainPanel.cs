@@ -403,7 +403,7 @@ public class MainPanel : UIBase, ISmallerCard
         UpdateResourceUI();
         mIdleUnitCar.pIdleTrans.localEulerAngles = new Vector3(0, RotationY, 0);
         RotationY++;
-        txtCoin.text = RCUILogic.Instance.ChangeBigNumToKMB(PlayerData.Instance.GetMoney()).ToString();
+        txtCoin.text = RCUILogic.Instance.ChangeBigNumToKMB(PlayerData.Instance.GetMoney());
 
         PlayerData.Instance.CarStr = _scGame.GetLevelInfo();
         ChangeTextSize(PlayerData.Instance.CoinMainNum, (ulong)PlayerData.Instance.GetMoney());
