@@ -47,10 +47,10 @@ public class RenderIdleUnit
         ClearIdles();
     }
 
-    public void setRenderCamera(Vector3 pos)
+    public void setRenderCamera(Vector3 rotation)
     {
         this.camRoot.localPosition = new Vector3(10, 0, 0);
-        this.camRoot.localEulerAngles = pos;
+        this.camRoot.localEulerAngles = rotation;
     }
 
     public void ClearIdles(float idleYoffset = -0.5f)
